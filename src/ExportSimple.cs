@@ -71,6 +71,7 @@ namespace FileInOut
         /// </summary>
         public static int DataGridToExcel(IExport ett, DataGridView dv, string strTitle)
         {
+            int nRet = 0;
             if (ett.NewFile() && ett.NewSheet())
             { 
                 ett.ShowApp(true);
@@ -115,13 +116,14 @@ namespace FileInOut
                     ett.SetText(strTexts, 1, x, x2, x++, false);
                 }
                 #endregion
+                nRet = 1;
             }
 
-            // Runs even when NewFile or NewSheet fails, and 1 is returned in that case too.
+            // Runs even when NewFile or NewSheet fails; 0 is returned in that case.
             ett.CloseSheet();
             ett.CloseApp();
 
-            return 1;
+            return nRet;
         }
 
         public static int ListViewToExcel(ListView lv, string strTitle)
@@ -147,6 +149,7 @@ namespace FileInOut
         }
         public static int ListViewToExcel(IExport te, ListView lv, string strTitle)
         {
+            int nRet = 0;
             if (te.NewFile() && te.NewSheet())
             {
                 te.ShowApp(true);
@@ -169,11 +172,10 @@ namespace FileInOut
                 for (int i = 0; i < lv.Items.Count; i++)
                 {
                     ListViewItem item = lv.Items[i];
-                    // Sub-items of a zero-width column come out blank; the buffer is reused, so a
-                    // row with fewer sub-items keeps cells from the row before.
-                    for (int j = 0; j < item.SubItems.Count; j++)
+                    // Every column is written: blank for a zero-width column or a missing sub-item.
+                    for (int j = 0; j < x2; j++)
                     {
-                        if (lv.Columns.Count > j && lv.Columns[j].Width > 0)
+                        if (item.SubItems.Count > j && lv.Columns[j].Width > 0)
                             p_strTexts[j] = item.SubItems[j].Text;
                         else
                             p_strTexts[j] = "";
@@ -181,12 +183,13 @@ namespace FileInOut
                     // Post-increment writes at x and then moves x down one row.
                     te.SetText(p_strTexts, 1, x, x2, x++, false);
                 }
+                nRet = 1;
             }
 
             te.CloseSheet();
             te.CloseApp();
 
-            return 1;
+            return nRet;
         }
 
         public static int ListViewsToExcel(List<ExportListViewPart> lvParts, string strTitle)
@@ -216,6 +219,7 @@ namespace FileInOut
         /// </summary>
         public static int ListViewsToExcel(IExport ett, List<ExportListViewPart> lvParts, string strTitle)
         {
+            int nRet = 0;
             if (ett.NewFile() && ett.NewSheet())
             {
                 ett.ShowApp(true);
@@ -241,9 +245,9 @@ namespace FileInOut
                     for (int i = 0; i < part.lv.Items.Count; i++)
                     {
                         ListViewItem item = part.lv.Items[i];
-                        for (int j = 0; j < item.SubItems.Count; j++)
+                        for (int j = 0; j < x2; j++)
                         {
-                            if (part.lv.Columns.Count > j && part.lv.Columns[j].Width > 0)
+                            if (item.SubItems.Count > j && part.lv.Columns[j].Width > 0)
                                 p_strTexts[j] = item.SubItems[j].Text;
                             else
                                 p_strTexts[j] = "";
@@ -251,13 +255,14 @@ namespace FileInOut
                         ett.SetText(p_strTexts, 1, y, x2, y++, false);
                     }
                 }
+                nRet = 1;
             }
 
-            // Runs even when NewFile or NewSheet fails, and 1 is returned in that case too.
+            // Runs even when NewFile or NewSheet fails; 0 is returned in that case.
             ett.CloseSheet();
             ett.CloseApp();
 
-            return 1;
+            return nRet;
         }
     }
 }

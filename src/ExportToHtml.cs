@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
+using System.Net;
 using Dsk_Error;
 
 namespace FileInOut
@@ -31,47 +32,46 @@ namespace FileInOut
 
         public static void ExportDataGridHtml(DataGridView dv, string path)
         {
-            // Cell text is written as it is, without HTML escaping.
-            StreamWriter sw = new StreamWriter(path);
-            int columnCount = dv.Columns.Count;
-            //Write Head
-            sw.Write(ExportConst.HtmlHeader);
-
-            //write head 
-            sw.WriteLine("<table>");
-            sw.WriteLine("<tr>");
-            for (int i = 0; i < columnCount; i++)
+            // Header and cell text are HTML-encoded; the writer is closed on every path.
+            using (StreamWriter sw = new StreamWriter(path))
             {
-                sw.WriteLine("<td>");
-                sw.WriteLine(dv.Columns[i].HeaderText);
-                sw.WriteLine("</td>");
-            }
-            sw.WriteLine("</tr>");
+                int columnCount = dv.Columns.Count;
+                //Write Head
+                sw.Write(ExportConst.HtmlHeader);
 
-            //write data
-            int rows = dv.Rows.Count;
-            // The value of every cell is written through its ToString; a null cell gives an empty
-            // td.
-            for (int i = 0; i < rows; i++)
-            {
+                //write head 
+                sw.WriteLine("<table>");
                 sw.WriteLine("<tr>");
-                for (int j = 0; j < columnCount; j++)
+                for (int i = 0; i < columnCount; i++)
                 {
                     sw.WriteLine("<td>");
-                    object o = dv.Rows[i].Cells[j].Value;
-                    if (o != null)
-                        sw.WriteLine(o);
+                    sw.WriteLine(WebUtility.HtmlEncode(dv.Columns[i].HeaderText));
                     sw.WriteLine("</td>");
                 }
                 sw.WriteLine("</tr>");
+
+                //write data
+                int rows = dv.Rows.Count;
+                // The value of every cell is written through its ToString; a null cell gives an empty
+                // td.
+                for (int i = 0; i < rows; i++)
+                {
+                    sw.WriteLine("<tr>");
+                    for (int j = 0; j < columnCount; j++)
+                    {
+                        sw.WriteLine("<td>");
+                        object o = dv.Rows[i].Cells[j].Value;
+                        if (o != null)
+                            sw.WriteLine(WebUtility.HtmlEncode(o.ToString()));
+                        sw.WriteLine("</td>");
+                    }
+                    sw.WriteLine("</tr>");
+                }
+
+                //write foot
+                sw.WriteLine("</tr>");
+                sw.WriteLine("</table>");
             }
-
-            //write foot
-            sw.WriteLine("</tr>");
-            sw.WriteLine("</table>");
-
-            // An exception before this line leaves the writer open.
-            sw.Close();
         }
     }
 }
