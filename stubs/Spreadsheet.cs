@@ -124,6 +124,11 @@ namespace Inerop.Excel
         }
 
         /// <summary>
+        /// Whether the top-left cell lies in a merged block.
+        /// </summary>
+        public bool MergeCells => m_Sheet.Merged.Any(m => m.Contains(Row1, Col1));
+
+        /// <summary>
         /// Reads the top-left cell. A single value fills each cell; a one-dimensional array fills
         /// each row from its left, one element a column; a two-dimensional one fills cell [r, c]
         /// of the block from element [r, c].
