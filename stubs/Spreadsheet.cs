@@ -73,7 +73,7 @@ namespace Inerop.Excel
         internal readonly Dictionary<int, double> Widths = new Dictionary<int, double>();
 
         /// <summary>
-        /// The block between two cell names such as "A1" and "C2".
+        /// The block between two cell names such as "A1" and "C2", top-left first.
         /// </summary>
         public Range get_Range(object cell1, object cell2)
         {
@@ -107,10 +107,10 @@ namespace Inerop.Excel
         internal Range(_Worksheet sheet, int row1, int col1, int row2, int col2)
         {
             m_Sheet = sheet;
-            Row1 = Math.Min(row1, row2);
-            Col1 = Math.Min(col1, col2);
-            Row2 = Math.Max(row1, row2);
-            Col2 = Math.Max(col1, col2);
+            Row1 = row1;
+            Col1 = col1;
+            Row2 = row2;
+            Col2 = col2;
         }
 
         internal bool Contains(int row, int col) => row >= Row1 && row <= Row2 && col >= Col1 && col <= Col2;
