@@ -42,6 +42,14 @@ namespace FileInOut
         }
         public bool CloseApp()
         {
+            // An application that was never shown is closed here with its workbook unsaved, as no
+            // user could close it; a shown one stays open for the user.
+            if (m_App != null && !m_App.Visible)
+            {
+                if (m_Workbook != null)
+                    m_Workbook.Close(false, Type.Missing, Type.Missing);
+                m_App.Quit();
+            }
             m_Workbook = null;
             m_Workbooks = null;
             m_App = null;

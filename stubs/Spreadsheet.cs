@@ -22,14 +22,20 @@ namespace Inerop.Excel
     {
         public Workbooks Workbooks { get; } = new Workbooks();
         public bool Visible { get; set; }
+
+        public void Quit()
+        {
+            ApplicationClass.Started.Remove(this);
+        }
     }
 
     /// <summary>
-    /// Every application created stays in Started, as the started program stays open for the user.
+    /// Every application created stays in Started until it quits, as the started program stays open
+    /// for the user.
     /// </summary>
     public class ApplicationClass : Application
     {
-        public static readonly List<ApplicationClass> Started = new List<ApplicationClass>();
+        public static readonly List<Application> Started = new List<Application>();
 
         public ApplicationClass()
         {
@@ -46,7 +52,7 @@ namespace Inerop.Excel
         /// </summary>
         public _Workbook Add(object template)
         {
-            _Workbook book = new _Workbook();
+            _Workbook book = new _Workbook(m_Books);
             m_Books.Add(book);
             return book;
         }
@@ -56,6 +62,21 @@ namespace Inerop.Excel
 
     public class _Workbook
     {
+        readonly List<_Workbook> m_Books;
+
+        internal _Workbook(List<_Workbook> books)
+        {
+            m_Books = books;
+        }
+
+        /// <summary>
+        /// Takes the workbook out of its application; the stand-in saves nothing, whatever the arguments.
+        /// </summary>
+        public void Close(object saveChanges, object filename, object routeWorkbook)
+        {
+            m_Books.Remove(this);
+        }
+
         public Sheets Worksheets { get; } = new Sheets();
     }
 

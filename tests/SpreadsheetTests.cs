@@ -179,6 +179,12 @@ namespace FileInOut.Tests
             Assert.Equal(new object[] { "ccc", "d" }, Row(type, 4, 2));
             Assert.Equal(new object[] { "p", "q", "longest" }, Row(type, 5, 3));
             Assert.Equal(new double[] { 4, 2, 8.43 }, Enumerable.Range(1, 3).Select(c => (double)Cell(type, c, 1).ColumnWidth));
+
+            // CloseApp quits an application that was never shown, as no user could close it.
+            Func<int> running = () => type == Wps ? ET.ApplicationClass.Started.Count : Inerop.Excel.ApplicationClass.Started.Count;
+            int shown = running();
+            Assert.True(export.NewFile() && export.NewSheet() && export.CloseSheet() && export.CloseApp());
+            Assert.Equal(shown, running());
         }
 
         class NoSheet : IExport
