@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using FileInOut;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Example
 {
@@ -32,7 +33,7 @@ namespace Example
             string path = Path.Combine(Path.GetTempPath(), "stock.htm");
             ExportToHtml.ExportDataGridHtml(dv, path);
 
-            var excel = (Inerop.Excel._Worksheet)Inerop.Excel.ApplicationClass.Started[0].Workbooks[1].Worksheets[1];
+            var excel = (Excel._Worksheet)Excel.ApplicationClass.Started[0].Workbooks[1].Worksheets[1];
             Print("Default spreadsheet (Excel stand-in)", name => excel.get_Range(name, name).Value2, 6);
             var wps = (ET._Worksheet)ET.ApplicationClass.Started[0].Workbooks[1].Worksheets[1];
             Print("WPS ET (stand-in)", name => wps.get_Range(name, name).Value2, 5);

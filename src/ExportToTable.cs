@@ -1,5 +1,5 @@
 using System;
-using Inerop.Excel;
+using Microsoft.Office.Interop.Excel;
 using System.Reflection;
 
 namespace FileInOut
@@ -10,25 +10,25 @@ namespace FileInOut
     /// </summary>
     public class ExportToTable : IExport
     {
-        Inerop.Excel.Application m_App;
-        Inerop.Excel.Workbooks m_Workbooks;
-        Inerop.Excel._Workbook m_Workbook;
-        Inerop.Excel._Worksheet m_Worksheet;
+        Microsoft.Office.Interop.Excel.Application m_App;
+        Microsoft.Office.Interop.Excel.Workbooks m_Workbooks;
+        Microsoft.Office.Interop.Excel._Workbook m_Workbook;
+        Microsoft.Office.Interop.Excel._Worksheet m_Worksheet;
 
         #region IExport 成员
 
         public bool NewFile()
         {
-            m_App = new Inerop.Excel.ApplicationClass();
+            m_App = new Microsoft.Office.Interop.Excel.ApplicationClass();
             m_Workbooks = m_App.Workbooks;
             return true;
         }
         public bool NewSheet()
         {
             // xlWBATWorksheet makes a workbook with a single worksheet, which is fetched next.
-            m_Workbook = m_Workbooks.Add(Inerop.Excel.XlWBATemplate.xlWBATWorksheet);
+            m_Workbook = m_Workbooks.Add(Microsoft.Office.Interop.Excel.XlWBATemplate.xlWBATWorksheet);
             // Worksheet indices are 1-based, so [1] is the first and only sheet.
-            m_Worksheet = (Inerop.Excel._Worksheet)m_Workbook.Worksheets[1];
+            m_Worksheet = (Microsoft.Office.Interop.Excel._Worksheet)m_Workbook.Worksheets[1];
             if (m_Worksheet == null)
                 return false;
             return true;
@@ -73,7 +73,7 @@ namespace FileInOut
         {
             string sName1 = string.Format("{0}{1}", ExportToComm.GetExcelColName(x1), y1);
             string sName2 = string.Format("{0}{1}", ExportToComm.GetExcelColName(x2), y2);
-            Inerop.Excel.Range ra = m_Worksheet.get_Range(sName1, sName2);
+            Microsoft.Office.Interop.Excel.Range ra = m_Worksheet.get_Range(sName1, sName2);
             if (ra == null)
                 return false;
 
@@ -89,7 +89,7 @@ namespace FileInOut
         {
             string sName1 = string.Format("{0}{1}", ExportToComm.GetExcelColName(x1), y1);
             string sName2 = string.Format("{0}{1}", ExportToComm.GetExcelColName(x2), y2);
-            Inerop.Excel.Range ra = m_Worksheet.get_Range(sName1, sName2);
+            Microsoft.Office.Interop.Excel.Range ra = m_Worksheet.get_Range(sName1, sName2);
             if (ra == null)
                 return false;
 
@@ -104,7 +104,7 @@ namespace FileInOut
         {
             string sName1 = string.Format("{0}{1}", ExportToComm.GetExcelColName(x1), y1);
             string sName2 = string.Format("{0}{1}", ExportToComm.GetExcelColName(x2), y2);
-            Inerop.Excel.Range ra = m_Worksheet.get_Range(sName1, sName2);
+            Microsoft.Office.Interop.Excel.Range ra = m_Worksheet.get_Range(sName1, sName2);
             if (ra == null)
                 return false;
 
@@ -122,7 +122,7 @@ namespace FileInOut
             for (int i = nColStart; i < nColEnd; i++)
             {
                 string sName = string.Format("{0}1", ExportToComm.GetExcelColName(i));
-                Inerop.Excel.Range ra = m_Worksheet.get_Range(sName, sName);
+                Microsoft.Office.Interop.Excel.Range ra = m_Worksheet.get_Range(sName, sName);
                 ra.EntireColumn.AutoFit();
             }
         }

@@ -1,8 +1,8 @@
-// Stand-in for the object models of Microsoft Excel (namespace Inerop.Excel) and WPS Spreadsheets
-// (namespace ET), host programs that cannot run here (no Windows, no COM). This one file is built
-// into each namespace (stubs/Excel, stubs/ET) with only the members that the exporters use. It keeps
-// what it is told, so that what an export wrote can be read back; a build for Windows references
-// the real interop assemblies instead.
+// Stand-in for the object models of Microsoft Excel (namespace Microsoft.Office.Interop.Excel) and
+// WPS Spreadsheets (namespace ET), host programs that cannot run here (no Windows, no COM). This one
+// file is built into each namespace (stubs/Excel, stubs/ET) with only the members that the exporters
+// use. It keeps what it is told, so that what an export wrote can be read back; a build for Windows
+// references the real interop assemblies instead.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,7 @@ using System.Linq;
 #if ET
 namespace ET
 #else
-namespace Inerop.Excel
+namespace Microsoft.Office.Interop.Excel
 #endif
 {
     public enum XlWBATemplate

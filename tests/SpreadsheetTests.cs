@@ -16,7 +16,7 @@ namespace FileInOut.Tests
         static dynamic Sheet(ExportType type)
         {
             return type == Wps ? ET.ApplicationClass.Started.Last().Workbooks[1].Worksheets[1]
-                : Inerop.Excel.ApplicationClass.Started.Last().Workbooks[1].Worksheets[1];
+                : Microsoft.Office.Interop.Excel.ApplicationClass.Started.Last().Workbooks[1].Worksheets[1];
         }
 
         static dynamic Cell(ExportType type, int col, int row)
@@ -83,15 +83,15 @@ namespace FileInOut.Tests
         {
             Assert.Equal(1, ExportSimple.DataGridToExcel(Grid(), "Stock"));
             AssertGridSheet(Excel);
-            Assert.True(Inerop.Excel.ApplicationClass.Started.Last().Visible);
+            Assert.True(Microsoft.Office.Interop.Excel.ApplicationClass.Started.Last().Visible);
 
             Assert.Equal(1, ExportSimple.DataGridToExcel(Grid(), null));
             Assert.Equal(new object[] { "Name", "Qty" }, Row(Excel, 1, 2));
             Assert.Equal(new object[] { "Pen", "3" }, Row(Excel, 2, 2));
 
-            int started = Inerop.Excel.ApplicationClass.Started.Count;
+            int started = Microsoft.Office.Interop.Excel.ApplicationClass.Started.Count;
             Assert.Equal(0, ExportSimple.DataGridToExcel(new DataGridView(), "Stock"));
-            Assert.Equal(started, Inerop.Excel.ApplicationClass.Started.Count);
+            Assert.Equal(started, Microsoft.Office.Interop.Excel.ApplicationClass.Started.Count);
         }
 
         [Fact]
@@ -181,7 +181,8 @@ namespace FileInOut.Tests
             Assert.Equal(new double[] { 4, 2, 8.43 }, Enumerable.Range(1, 3).Select(c => (double)Cell(type, c, 1).ColumnWidth));
 
             // CloseApp quits an application that was never shown, as no user could close it.
-            Func<int> running = () => type == Wps ? ET.ApplicationClass.Started.Count : Inerop.Excel.ApplicationClass.Started.Count;
+            Func<int> running = () => type == Wps ? ET.ApplicationClass.Started.Count
+                : Microsoft.Office.Interop.Excel.ApplicationClass.Started.Count;
             int shown = running();
             Assert.True(export.NewFile() && export.NewSheet() && export.CloseSheet() && export.CloseApp());
             Assert.Equal(shown, running());
