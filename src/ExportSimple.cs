@@ -78,7 +78,6 @@ namespace FileInOut
 
                 int x = 1;
                 int x2 = dv.Columns.Count;
-                int y2 = dv.Rows.Count;
                 // A title takes two merged rows over all columns, so the headers start on row 3;
                 // with no title they start on row 1.
                 if (strTitle != null)
@@ -90,9 +89,8 @@ namespace FileInOut
                 #region 写列名
                 // The same buffer is reused for every row; each row overwrites all x2 entries.
                 object[] strTexts = new object[x2];
-                DataGridViewColumnCollection cs = dv.Columns;
                 int i = 0;
-                foreach (DataGridViewColumn c in cs)
+                foreach (DataGridViewColumn c in dv.Columns)
                     strTexts[i++] = c.HeaderText;
 
                 ett.SetText(strTexts, 1, x, x2, x, false);
@@ -100,8 +98,7 @@ namespace FileInOut
                 #endregion
 
                 #region 逐行写
-                DataGridViewRowCollection rows = dv.Rows;
-                foreach (DataGridViewRow dr in rows)
+                foreach (DataGridViewRow dr in dv.Rows)
                 {
                     i = 0;
                     for (; i < x2; i++)
@@ -228,7 +225,6 @@ namespace FileInOut
                 foreach (ExportListViewPart part in lvParts)
                 {
                     int x2 = part.lv.Columns.Count;
-                    int rows = part.lv.Items.Count;
 
                     ett.SetText(part.title, 1, y, x2, y + 1, true);
                     y += 2;
