@@ -66,8 +66,7 @@ namespace FileInOut
             return 0;
         }
         /// <summary>
-        /// In this method x counts rows even though SetText takes the column first; each row spans
-        /// columns 1 to the column count.
+        /// Each row spans columns 1 to the column count.
         /// </summary>
         public static int DataGridToExcel(IExport ett, DataGridView dv, string strTitle)
         {
@@ -76,14 +75,14 @@ namespace FileInOut
             { 
                 ett.ShowApp(true);
 
-                int x = 1;
+                int y = 1;
                 int x2 = dv.Columns.Count;
                 // A title takes two merged rows over all columns, so the headers start on row 3;
                 // with no title they start on row 1.
                 if (strTitle != null)
                 {
-                    ett.SetText(strTitle, 1, x, x2, x + 1, true);
-                    x += 2;
+                    ett.SetText(strTitle, 1, y, x2, y + 1, true);
+                    y += 2;
                 }
 
                 #region 写列名
@@ -93,8 +92,8 @@ namespace FileInOut
                 foreach (DataGridViewColumn c in dv.Columns)
                     strTexts[i++] = c.HeaderText;
 
-                ett.SetText(strTexts, 1, x, x2, x, false);
-                x++;
+                ett.SetText(strTexts, 1, y, x2, y, false);
+                y++;
                 #endregion
 
                 #region 逐行写
@@ -108,9 +107,9 @@ namespace FileInOut
                         else
                             strTexts[i] = "";
                     }
-                    // x++ is post-increment, so the row is written at x and then x moves to the
+                    // y++ is post-increment, so the row is written at y and then y moves to the
                     // next row.
-                    ett.SetText(strTexts, 1, x, x2, x++, false);
+                    ett.SetText(strTexts, 1, y, x2, y++, false);
                 }
                 #endregion
                 nRet = 1;
